@@ -1,5 +1,7 @@
 using System;
+using System.Configuration;
 using System.Data;
+using System.Globalization;
 using System.Linq;
 using System.Web;
 using System.Web.UI;
@@ -11,8 +13,6 @@ using ToolsFun;
 using DB.BaseSql.DAT;
 using DB.ActComFun.DAT;
 using DB.ActFun.DAT;
-using DB.AttItems.DAT;
-using DB.LSBAct.DAT;
 using DB.BasicData.DAT;
 using TM.Controller;
 using InformationSecurityDefense;
@@ -22,6 +22,25 @@ namespace UI.Case.Web
 {
     public partial class FrmCaseApply : System.Web.UI.Page
     {
+      #region "宣告"
+
+      // 登入者(Session)
+      private string strDefUserNo, strDefUserName, strDefDepNo, strDefTeamNo, strDefKidNum;
+      // 今日之民國年與月
+      private int intDefYear, intDefMonth;
+      // 網址參數
+      private string strModFlag, strAcmWordNum;
+      private int intHisListFlag;
+      // appSettings
+      private string strDefBgtKind, strCateGrpFlag, strLoadSortDepFlag, strShowNotUnitPass, strSortPassStage, strDefUltraPaySelFlag;
+      private string strLoadAddMe = "", strAtkCodeForTmpPay;
+      private int strAddAcmYear, strAddAcmNo;
+      private bool BindFlag;
+      // 本頁未放置之其他動支元件
+      private dynamic objCtrl1, objCtrl3, objCtrl7;
+      private object objCtrl4, objCtrl5;
+
+      #endregion
       #region "副函數"
 
       // ========================================= >>
@@ -96,8 +115,170 @@ namespace UI.Case.Web
           if (_with210 != null) _with210.Text = "";
       }
 
+      // ========================================= >>
+      private void BtnAddStatus()
+      {
+          BtnSave.Enabled = BtnCancel.Enabled = true;
+          BtnAdd.Enabled = BtnEdit.Enabled = BtnDelete.Enabled = BtnSearch.Enabled = false;
+      }
+
+      private void BtnSaveStatus()
+      {
+          BtnSave.Enabled = BtnCancel.Enabled = false;
+          BtnAdd.Enabled = BtnEdit.Enabled = BtnDelete.Enabled = BtnSearch.Enabled = true;
+      }
+
+      // 申請單位下拉(保留原選取)
+      private void LoadDDLData()
+      {
+          string _depNo = DDLWorkDep.SelectedValue;
+          DDLWorkDep.DataSource = BasicDataFun.GetDepDT();
+          DDLWorkDep.DataBind();
+          ListItemCollection _items = DDLWorkDep.Items;
+          DDLWorkDep.SelectedIndex = WebDDListFun.FindIdx(ref _items, _depNo, false);
+      }
+
+      private string GetWorkUserTel(string parUserName)
+      {
+          DataTable _dt = MsDbFun.GetDataTable("Select tel From basUser Where userName=N'" + Strings.Replace(parUserName, "'", "''") + "'");
+          return _dt.Rows.Count > 0 ? Conversions.ToString(_dt.Rows[0]["tel"]) : "";
+      }
+
+      private string CheckAllInputData()
+      {
+          int _mm1 = 0, _mm2 = 0;
+          string _dateCont = null;
+          decimal _money;
+          BaseBiz.GetAccountDate(TBAcmMarkDate.Text, intDefYear, intDefMonth, ref _mm1, ref _mm2, ref _dateCont);
+          if (Operators.CompareString(_dateCont, "", false) == 0)
+              return "申請日期格式錯誤，請輸入民國年 yyy/MM/dd。";
+          if (!decimal.TryParse(TBAcmMoney.Text, NumberStyles.Float, CultureInfo.InvariantCulture, out _money))
+              return "金額須為數字。";
+          if (Operators.CompareString(Strings.Trim(TBAcmMemo.Text), "", false) == 0)
+              return "事由不可空白。";
+          return "OK";
+      }
+
+      // 表單各欄對應之 actMain 欄位與值
+      private string[][] GetFormFields()
+      {
+          int _mm1 = 0, _mm2 = 0;
+          string _dateCont = null;
+          BaseBiz.GetAccountDate(TBAcmMarkDate.Text, intDefYear, intDefMonth, ref _mm1, ref _mm2, ref _dateCont);
+          return new[] {
+              new[] { "acmTopWordNum", TBAcmTopWordNum.Text }, new[] { "acmMarkDate", _dateCont }, new[] { "acmMonth", _mm1.ToString() },
+              new[] { "acmWorkUnitNo", DDLWorkDep.SelectedValue }, new[] { "acmWorkUserNo", TBEmpName.Text }, new[] { "acmMemo", TBAcmMemo.Text },
+              new[] { "acmMoney", TBAcmMoney.Text }, new[] { "acmPassFlag", CBAccPassFlag.Checked ? "1" : "0" },
+              new[] { "acmSecrearyFlag", CBSecrearyFlag.Checked ? "1" : "0" }, new[] { "acmUnitPassFlag", CBAcmUnitPassFlag.Checked ? "1" : "0" },
+              new[] { "acmCateGrpFlag", TBCateGrpFlag.Text } };
+      }
+
+      private static string SqlValue(string parValue)
+      {
+          return "'" + Strings.Replace(Defense_XSS.XSSHtmlEncode(parValue, 99), "'", "''") + "'";
+      }
+
+      // 執行存檔 SQL，失敗時顯示訊息並傳回 N
+      private string SaveData(string parSql)
+      {
+          try
+          {
+              MsDbFun.ExecSql(parSql);
+              return "Y";
+          }
+          catch (Exception ex)
+          {
+              ToolsFun.WebMsgFun.Show("存檔失敗：" + ex.Message);
+              return "N";
+          }
+      }
+
+      private string UpdateAddData()
+      {
+          TBAcmWordNum.Text = Strings.Format(intDefYear, "000") + Strings.Format(Conversions.ToInteger(TBAcmWordNum.ToolTip), "0000");
+          string[][] _fields = new[] {
+              new[] { "acmYear", intDefYear.ToString() }, new[] { "acmNo", TBAcmWordNum.ToolTip }, new[] { "acmWordNum", TBAcmWordNum.Text },
+              new[] { "acmKidNum", strDefKidNum }, new[] { "acmBgtKind", strDefBgtKind }, new[] { "acmBgtUnitNo", strDefDepNo },
+              new[] { "acmEmpNo", strDefUserNo }, new[] { "acmTeaCode", strDefTeamNo } }.Concat(GetFormFields()).ToArray();
+          return SaveData("Insert Into actMain (" + string.Join(", ", _fields.Select(_f => _f[0])) + ") Values (" + string.Join(", ", _fields.Select(_f => SqlValue(_f[1]))) + ")");
+      }
+
+      private string UpdateEditData()
+      {
+          return SaveData("Update actMain Set " + string.Join(", ", GetFormFields().Select(_f => _f[0] + "=" + SqlValue(_f[1]))) + " Where acmYear=" + intDefYear + " And acmNo=" + Conversions.ToInteger(TBAcmWordNum.ToolTip));
+      }
+
+      private void UpdateDeleteData()
+      {
+          if (DataGrid1.SelectedIndex < 0 | DataGrid1.SelectedIndex > DataGrid1.Items.Count - 1)
+          {
+              ToolsFun.WebMsgFun.Show("請點選一筆資料。");
+              return;
+          }
+          MsDbFun.ExecSql("Delete From actMain Where acmYear=" + intDefYear + " And acmNo=" + Conversions.ToInteger(DataGrid1.DataKeys[DataGrid1.SelectedIndex]));
+          DataGrid1.SelectedIndex = -1;
+      }
+
       #endregion
       #region "事件"
+
+      protected override void OnInit(EventArgs e)
+      {
+          base.OnInit(e);
+          Load += Page_Load;
+          PreRender += Page_PreRender;
+          BtnAdd.Click += BtnAdd_Click;
+          BtnEdit.Click += BtnEdit_Click;
+          BtnCancel.Click += BtnCancel_Click;
+          BtnSave.Click += BtnSave_Click;
+          BtnDelete.Click += BtnDelete_Click;
+          BtnSearch.Click += BtnSearch_Click;
+          CBCateGrpFlag.SelectedIndexChanged += CBCateGrpFlag_SelectedIndexChanged;
+          DataGrid1.ItemCreated += DataGrid1_ItemCreated;
+      }
+
+      private void Page_Load(object sender, EventArgs e)
+      {
+          strDefUserNo = Conversions.ToString(Session["UserNo"]);
+          strDefUserName = Conversions.ToString(Session["UserName"]);
+          strDefDepNo = Conversions.ToString(Session["DepNo"]);
+          strDefTeamNo = Conversions.ToString(Session["TeamNo"]);
+          strDefKidNum = Conversions.ToString(Session["KidNum"]);
+          intDefYear = DateTime.Today.Year - 1911;
+          intDefMonth = DateTime.Today.Month;
+          strModFlag = Request.QueryString["ModFlag"] ?? "1";
+          intHisListFlag = Conversions.ToInteger(Request.QueryString["HisListFlag"]);
+          strAcmWordNum = Request.QueryString["AcmWordNum"];
+          var _appSettings = ConfigurationManager.AppSettings;
+          strDefBgtKind = _appSettings["BgtKind"];
+          strCateGrpFlag = _appSettings["CateGrpFlag"];
+          strLoadSortDepFlag = _appSettings["LoadSortDepFlag"];
+          strShowNotUnitPass = _appSettings["ShowNotUnitPass"];
+          strSortPassStage = _appSettings["SortPassStage"];
+          strDefUltraPaySelFlag = _appSettings["UltraPaySelFlag"];
+          if (!IsPostBack)
+          {
+              for (int i = 1; i <= 12; i++)
+                  DDLSortMonth.Items.Add(i.ToString());
+              DDLSortDep.DataSource = BasicDataFun.GetDepDT();
+              DDLSortDep.DataBind();
+              LoadDDLData();
+              BindGrid1Data();
+              BtnSaveStatus();
+          }
+      }
+
+      // 清單有重新查詢時才 DataBind，並顯示選取之資料
+      private void Page_PreRender(object sender, EventArgs e)
+      {
+          if (BindFlag)
+          {
+              if (strAddAcmNo != 0)
+                  MoveToGrid1Row("acmYear=" + strAddAcmYear + " And acmNo=" + strAddAcmNo);
+              DataGrid1.DataBind();
+              ShowGrid1Data();
+          }
+      }
 
       // On Click start
       private void BtnAdd_Click(object sender, EventArgs e)
@@ -375,6 +556,7 @@ namespace UI.Case.Web
 
           ViewState["strWorkStatus"] = "search";
           ClearGrid1Index();
+          BindGrid1Data();
       }
 
       // On Click end
@@ -581,6 +763,82 @@ namespace UI.Case.Web
       {
           if ((bool)Conversions.ToBoolean(Operators.OrObject(Operators.OrObject(Operators.CompareObjectEqual(ViewState["strWorkStatus"], "add", false), Operators.CompareObjectEqual(ViewState["strWorkStatus"], "edit", false)), Operators.CompareObjectEqual(ViewState["strWorkStatus"], "search", false))))
               DataGrid1.SelectedIndex = Conversions.ToInteger(ViewState["intRecNo"]);
+          else
+              ShowGrid1Data();
+      }
+
+      protected void DataGrid1_PageIndexChanged(object source, DataGridPageChangedEventArgs e)
+      {
+          DataGrid1.CurrentPageIndex = e.NewPageIndex;
+          DataGrid1.SelectedIndex = -1;
+          BindGrid1Data();
+      }
+
+      private void GetCurrentIndex()
+      {
+          ViewState["intRecNo"] = DataGrid1.SelectedIndex;
+      }
+
+      private void DisableGrid1LinkBtn()
+      {
+          foreach (DataGridItem _item in DataGrid1.Items)
+              ((LinkButton)_item.Cells[0].Controls[0]).Enabled = false;
+      }
+
+      private void ClearGrid1Index()
+      {
+          DataGrid1.SelectedIndex = -1;
+          DataGrid1.CurrentPageIndex = 0;
+      }
+
+      private void LoadSortData()
+      {
+          ClearGrid1Index();
+          BindGrid1Data();
+      }
+
+      // 依月份重新查詢，並移到該動支編號所在的頁與列
+      private void MoveToCurrentData(int parAcmNo, string parAcmWordNum, string parWhereTxt, string parField, int parSMonth, int parEMonth)
+      {
+          ClearGrid1Index();
+          BindGrid1Data(parAcmNo, null, parSMonth, parEMonth, parField: parField, parWhereTxt: parWhereTxt);
+          MoveToGrid1Row("acmWordNum='" + Strings.Replace(parAcmWordNum, "'", "''") + "'");
+      }
+
+      private void MoveToGrid1Row(string parFilter)
+      {
+          DataTable _dt = (DataTable)DataGrid1.DataSource;
+          foreach (DataRow _dr in _dt.Select(parFilter))
+          {
+              int _idx = _dt.Rows.IndexOf(_dr);
+              DataGrid1.CurrentPageIndex = _idx / DataGrid1.PageSize;
+              DataGrid1.SelectedIndex = _idx % DataGrid1.PageSize;
+          }
+      }
+
+      // 表單顯示選取之動支，未選取則清空
+      private void ShowGrid1Data()
+      {
+          if (DataGrid1.SelectedIndex < 0 | DataGrid1.SelectedIndex > DataGrid1.Items.Count - 1)
+          {
+              TxtClear(false);
+              return;
+          }
+          DataRow _dr = BaseAct.GetAllActMainDT(intDefYear, strDefKidNum, 0, Conversions.ToInteger(DataGrid1.DataKeys[DataGrid1.SelectedIndex]), null, "-1", 0, 0, null, null, null, -1, 0, 0, -1, null, null, null, "0", null, null, null, "1").Rows[0];
+          TBAcmWordNum.Text = Conversions.ToString(_dr["acmWordNum"]);
+          TBAcmWordNum.ToolTip = Conversions.ToString(_dr["acmNo"]);
+          TBAcmTopWordNum.Text = Conversions.ToString(_dr["acmTopWordNum"]);
+          TBAcmMarkDate.Text = BaseBiz.WDateToCDate(Conversions.ToString(_dr["acmMarkDate"]));
+          ListItemCollection _items = DDLWorkDep.Items;
+          DDLWorkDep.SelectedIndex = WebDDListFun.FindIdx(ref _items, Conversions.ToString(_dr["acmWorkUnitNo"]), false);
+          TBEmpName.Text = Conversions.ToString(_dr["acmWorkUserNo"]);
+          TBAcmMemo.Text = Conversions.ToString(_dr["acmMemo"]);
+          TBAcmMoney.Text = Conversions.ToString(_dr["acmMoney"]);
+          CBAccPassFlag.Checked = Operators.CompareString(Conversions.ToString(_dr["acmPassFlag"]), "1", false) == 0;
+          CBSecrearyFlag.Checked = Operators.CompareString(Conversions.ToString(_dr["acmSecrearyFlag"]), "1", false) == 0;
+          CBAcmUnitPassFlag.Checked = Operators.CompareString(Conversions.ToString(_dr["acmUnitPassFlag"]), "1", false) == 0;
+          TBCateGrpFlag.Text = Conversions.ToString(_dr["acmCateGrpFlag"]);
+          objCtrl2.SetDefAcmNo = Conversions.ToInteger(_dr["acmNo"]);
       }
 
       #endregion
