@@ -48,6 +48,15 @@ public class FrmCaseApplyTests
     }
 
     [Fact]
+    public void SaveThatFailsShowsTheErrorAndSavesNothing()
+    {
+        var page = new PageClient().Post("BtnAdd");
+        Insert(1, "甲");
+        Assert.Contains("alert('存檔失敗", page.Post("BtnSave", "TBAcmMemo", "乙", "TBAcmMoney", "5").Html);
+        Assert.Equal("甲", Sql("Select acmMemo From actMain"));
+    }
+
+    [Fact]
     public void CancelSavesNothing()
     {
         var page = new PageClient().Post("BtnAdd").Post("BtnCancel", "TBAcmMemo", "紙", "TBAcmMoney", "100");
