@@ -260,9 +260,9 @@ namespace UI.Case.Web
           {
               for (int i = 1; i <= 12; i++)
                   DDLSortMonth.Items.Add(i.ToString());
-              DDLSortDep.DataSource = BasicDataFun.GetDepDT();
-              DDLSortDep.DataBind();
               LoadDDLData();
+              DDLSortDep.DataSource = DDLWorkDep.DataSource;
+              DDLSortDep.DataBind();
               BindGrid1Data();
               BtnSaveStatus();
           }
