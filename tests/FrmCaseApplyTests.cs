@@ -84,9 +84,9 @@ public class FrmCaseApplyTests
         var page = new PageClient();
         page.Post(page.Links("選取")[1]);
         Assert.Equal(new[] { No(2), RocYear + "/12/01", "乙", "100" }, new[] { "TBAcmWordNum", "TBAcmMarkDate", "TBAcmMemo", "TBAcmMoney" }.Select(f => page.Fields[f]));
-        page.Post("BtnEdit").Post("BtnSave", "TBAcmMemo", "丙", "TBAcmMoney", "250");
-        Assert.Equal(new[] { "丙", "250" }, page.Rows()[1].Skip(5).Take(2));
-        Assert.Equal(new[] { No(2), "丙" }, new[] { page.Fields["TBAcmWordNum"], page.Fields["TBAcmMemo"] });
+        page.Post("BtnEdit").Post("BtnSave", "TBAcmMemo", "丙<2", "TBAcmMoney", "250");
+        Assert.Equal(new[] { "丙<2", "250" }, page.Rows()[1].Skip(5).Take(2));
+        Assert.Equal(new[] { No(2), "丙<2" }, new[] { page.Fields["TBAcmWordNum"], page.Fields["TBAcmMemo"] });
     }
 
     [Fact]
@@ -130,6 +130,7 @@ public class FrmCaseApplyTests
         Insert(2, "碳粉", unitPass: "1");
         var page = new PageClient().Post("BtnSearch", "TBFindSql", "And M.acmMemo Like '%粉%'");
         Assert.Equal(new[] { No(2) }, page.Column(1));
+        Assert.Equal(No(2), page.Post(page.Links("選取")[0]).Fields["TBAcmWordNum"]);
         Assert.Equal(2, page.Post("BtnSearch", "TBFindSql", "").Rows().Count);
     }
 

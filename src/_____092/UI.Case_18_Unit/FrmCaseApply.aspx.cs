@@ -175,7 +175,7 @@ namespace UI.Case.Web
 
       private static string SqlValue(string parValue)
       {
-          return "'" + Strings.Replace(Defense_XSS.XSSHtmlEncode(parValue, 99), "'", "''") + "'";
+          return "'" + Strings.Replace(parValue, "'", "''") + "'";
       }
 
       // 執行存檔 SQL，失敗時顯示訊息並傳回 N
@@ -331,8 +331,8 @@ namespace UI.Case.Web
           if (txtTel != null)
           {
               DropDownList _with211 = (DropDownList)FindControl("DDLStaffName");
+              txtTel.Text = GetWorkUserTel(Defense_XSS.XSSHtmlEncode(_with211?.SelectedValue, 99));
               if (_with211 != null) _with211.Items.Clear();
-              txtTel.Text = GetWorkUserTel(Defense_XSS.XSSHtmlEncode(_with211.SelectedValue, 99));
           }
           if (objCtrl1 != null)
           {
@@ -557,6 +557,7 @@ namespace UI.Case.Web
           ViewState["strWorkStatus"] = "search";
           ClearGrid1Index();
           BindGrid1Data();
+          ViewState["strWorkStatus"] = "";
       }
 
       // On Click end
