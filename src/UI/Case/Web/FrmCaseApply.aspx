@@ -1,5 +1,5 @@
 <%@ Page Language="C#" AutoEventWireup="false" Inherits="UI.Case.Web.FrmCaseApply" %>
-<%@ Register TagPrefix="tm" Namespace="TM.Controller" Assembly="UI.Case_18_Unit" %>
+<%@ Register TagPrefix="tm" Namespace="TM.Controller" Assembly="UI.Case.Web" %>
 <!DOCTYPE html>
 <html>
 <head runat="server"><meta charset="utf-8" /><title>動支申請</title></head>
