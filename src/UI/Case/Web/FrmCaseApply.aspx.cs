@@ -330,29 +330,26 @@ namespace UI.Case.Web
           TextBox txtTel = (TextBox)FindControl("TBTel");
           if (txtTel != null)
           {
-              DropDownList _with211 = (DropDownList)FindControl("DDLStaffName");
-              txtTel.Text = GetWorkUserTel(Defense_XSS.XSSHtmlEncode(_with211?.SelectedValue, 99));
-              if (_with211 != null) _with211.Items.Clear();
+              DropDownList ddlStaffName = (DropDownList)FindControl("DDLStaffName");
+              txtTel.Text = GetWorkUserTel(Defense_XSS.XSSHtmlEncode(ddlStaffName?.SelectedValue, 99));
+              if (ddlStaffName != null) ddlStaffName.Items.Clear();
           }
           if (objCtrl1 != null)
           {
-              var _with212 = objCtrl1;
-              _with212.SetDefAcmNo = Conversions.ToInteger(TBAcmWordNum.ToolTip);
-              _with212.SetDefPayYear = intDefYear;
-              _with212.SetDefPayNo = Conversions.ToInteger("1");
-              _with212.AddData();
+              objCtrl1.SetDefAcmNo = Conversions.ToInteger(TBAcmWordNum.ToolTip);
+              objCtrl1.SetDefPayYear = intDefYear;
+              objCtrl1.SetDefPayNo = Conversions.ToInteger("1");
+              objCtrl1.AddData();
           }
           if (objCtrl2 != null)
           {
-              var _with213 = objCtrl2;
-              _with213.SetDefAcmNo = Conversions.ToInteger(TBAcmWordNum.ToolTip);
-              _with213.AddData();
+              objCtrl2.SetDefAcmNo = Conversions.ToInteger(TBAcmWordNum.ToolTip);
+              objCtrl2.AddData();
           }
           if (objCtrl3 != null)
           {
-              var _with214 = objCtrl3;
-              _with214.SetDefAcmNo = Conversions.ToInteger(TBAcmWordNum.ToolTip);
-              _with214.AddData();
+              objCtrl3.SetDefAcmNo = Conversions.ToInteger(TBAcmWordNum.ToolTip);
+              objCtrl3.AddData();
           }
           if (objCtrl4 != null)
           {
@@ -372,15 +369,14 @@ namespace UI.Case.Web
           }
           if (objCtrl7 != null)
           {
-              var _with218 = objCtrl7;
-              _with218.intCtrlAcmYear = intDefYear;
-              _with218.intCtrlAcmNo = Conversions.ToInteger(TBAcmWordNum.ToolTip);
-              _with218.intCtrlAcmNo1 = 0;
-              _with218.strCtrlAtkCode = strAtkCodeForTmpPay;
-              _with218.intCtrlAcpPayYear = intDefYear;
-              _with218.intCtrlAcpPayNo = 1;
-              _with218.intCtrlAcpPayNo1 = 0;
-              _with218.AddData();
+              objCtrl7.intCtrlAcmYear = intDefYear;
+              objCtrl7.intCtrlAcmNo = Conversions.ToInteger(TBAcmWordNum.ToolTip);
+              objCtrl7.intCtrlAcmNo1 = 0;
+              objCtrl7.strCtrlAtkCode = strAtkCodeForTmpPay;
+              objCtrl7.intCtrlAcpPayYear = intDefYear;
+              objCtrl7.intCtrlAcpPayNo = 1;
+              objCtrl7.intCtrlAcpPayNo1 = 0;
+              objCtrl7.AddData();
           }
 
       }
@@ -527,8 +523,7 @@ namespace UI.Case.Web
               UpdateDeleteData();
               if (this.DataGrid1.CurrentPageIndex != 0 & this.DataGrid1.Items.Count == 1)
               {
-                  DataGrid _with219 = DataGrid1;
-                  _with219.CurrentPageIndex -= 1;
+                  DataGrid1.CurrentPageIndex -= 1;
               }
 
               BindGrid1Data();
@@ -601,9 +596,8 @@ namespace UI.Case.Web
               if (Operators.CompareString(Msg, "OK", false) == 0)
               {
                   TBFindSql.Value = "";
-                  var _with220 = DDLSortDep;
                   ListItemCollection _items = DDLSortDep.Items;
-                  _with220.SelectedIndex = WebDDListFun.FindIdx(ref _items, _parBgtUnitNo ?? "", false);
+                  DDLSortDep.SelectedIndex = WebDDListFun.FindIdx(ref _items, _parBgtUnitNo ?? "", false);
 
                   DDLSortPassFlag.SelectedIndex = this.DDLSortPassFlag.Items.Count - 1;
                   DDLSortMonth.SelectedIndex = -1;
