@@ -34,7 +34,7 @@ namespace UI.Case.Web
       // appSettings
       private string strDefBgtKind, strCateGrpFlag, strLoadSortDepFlag, strShowNotUnitPass, strSortPassStage, strDefUltraPaySelFlag;
       private string strLoadAddMe = "", strAtkCodeForTmpPay;
-      private int strAddAcmYear, strAddAcmNo;
+      private int intAddAcmYear, intAddAcmNo;
       private bool BindFlag;
       // 本頁未放置之其他動支元件
       private dynamic objCtrl1, objCtrl3, objCtrl7;
@@ -273,8 +273,8 @@ namespace UI.Case.Web
       {
           if (BindFlag)
           {
-              if (strAddAcmNo != 0)
-                  MoveToGrid1Row("acmYear=" + strAddAcmYear + " And acmNo=" + strAddAcmNo);
+              if (intAddAcmNo != 0)
+                  MoveToGrid1Row("acmYear=" + intAddAcmYear + " And acmNo=" + intAddAcmNo);
               DataGrid1.DataBind();
               ShowGrid1Data();
           }
@@ -486,8 +486,8 @@ namespace UI.Case.Web
                       if (objCtrl7 != null) objCtrl7.BtnAddStatus();
                       return;
                   }
-                  strAddAcmYear = intDefYear;
-                  strAddAcmNo = Conversions.ToInteger(TBAcmWordNum.ToolTip);
+                  intAddAcmYear = intDefYear;
+                  intAddAcmNo = Conversions.ToInteger(TBAcmWordNum.ToolTip);
                   ClearGrid1Index();
                   strLoadAddMe = TBAcmWordNum.Text;
                   string _dateCont=null;
