@@ -338,7 +338,7 @@ namespace UI.Case.Web
           {
               objCtrl1.SetDefAcmNo = Conversions.ToInteger(TBAcmWordNum.ToolTip);
               objCtrl1.SetDefPayYear = intDefYear;
-              objCtrl1.SetDefPayNo = Conversions.ToInteger("1");
+              objCtrl1.SetDefPayNo = 1;
               objCtrl1.AddData();
           }
           if (objCtrl2 != null)
@@ -453,7 +453,7 @@ namespace UI.Case.Web
       private void BtnSave_Click(object sender, EventArgs e)
       {
           DisableGrid1LinkBtn();
-          string errMsg = Conversions.ToString(CheckAllInputData());
+          string errMsg = CheckAllInputData();
           int _mm1 = 0, _mm2 = 0;
           if (Operators.CompareString(errMsg, "OK", false) == 0)
           {
@@ -592,7 +592,7 @@ namespace UI.Case.Web
               int _parAcmNo = 0;
               int _parSMonth = 0;
               int _parEMonth = 0;
-              string Msg = Conversions.ToString(CoreFun.ChkSearchAcmWordNumM(intDefYear, Strings.Trim(TBSearchSql.Text), strModFlag, strDefDepNo, strDefKidNum, strDefBgtKind, "M", strLoadSortDepFlag, strShowNotUnitPass, ref _parBgtUnitNo, ref _parAcmNo, ref _parEMonth, ref _parSMonth, ref _parField));
+              string Msg = CoreFun.ChkSearchAcmWordNumM(intDefYear, Strings.Trim(TBSearchSql.Text), strModFlag, strDefDepNo, strDefKidNum, strDefBgtKind, "M", strLoadSortDepFlag, strShowNotUnitPass, ref _parBgtUnitNo, ref _parAcmNo, ref _parEMonth, ref _parSMonth, ref _parField);
               if (Operators.CompareString(Msg, "OK", false) == 0)
               {
                   TBFindSql.Value = "";
@@ -744,7 +744,7 @@ namespace UI.Case.Web
       private void DataGrid1_ItemCreated(object sender, DataGridItemEventArgs e)
       {
           if (e.Item.ItemType == ListItemType.Pager)
-              ((System.Web.UI.WebControls.TableCell)(e.Item.Controls[0])).Attributes.Add("colspan", Conversions.ToString(9));
+              ((TableCell)e.Item.Controls[0]).Attributes.Add("colspan", "9");
       }
 
 
@@ -756,7 +756,7 @@ namespace UI.Case.Web
 
       protected void DataGrid1_SelectedIndexChanged(System.Object sender, System.EventArgs e)
       {
-          if ((bool)Conversions.ToBoolean(Operators.OrObject(Operators.OrObject(Operators.CompareObjectEqual(ViewState["strWorkStatus"], "add", false), Operators.CompareObjectEqual(ViewState["strWorkStatus"], "edit", false)), Operators.CompareObjectEqual(ViewState["strWorkStatus"], "search", false))))
+          if (Conversions.ToBoolean(Operators.OrObject(Operators.OrObject(Operators.CompareObjectEqual(ViewState["strWorkStatus"], "add", false), Operators.CompareObjectEqual(ViewState["strWorkStatus"], "edit", false)), Operators.CompareObjectEqual(ViewState["strWorkStatus"], "search", false))))
               DataGrid1.SelectedIndex = Conversions.ToInteger(ViewState["intRecNo"]);
           else
               ShowGrid1Data();
